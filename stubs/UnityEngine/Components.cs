@@ -44,12 +44,14 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) => Console.WriteLine("sound: " + clip.name);
     }
 
-    // Mass 1, no drag: the physics step moves the object by velocity.
+    // Mass 1, no drag: the next physics step adds the forces times its time to velocity, then moves
+    // the object by velocity.
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float angularVelocity;
-        public void AddForce(Vector2 force) => velocity = velocity + force * Time.deltaTime;
+        internal Vector2 force;
+        public void AddForce(Vector2 force) => this.force = this.force + force;
     }
 
     // Every collider is a circle: of radius 0.5 unless a CircleCollider2D, times the larger x/y scale.

@@ -98,7 +98,10 @@ namespace UnityEngine
             foreach (GameObject g in live)
             {
                 Rigidbody2D body = g.GetComponent<Rigidbody2D>();
-                if (body != null) g.transform.position += (Vector3)body.velocity * Time.deltaTime;
+                if (body == null) continue;
+                body.velocity = body.velocity + body.force * Time.deltaTime;
+                body.force = Vector2.zero;
+                g.transform.position += (Vector3)body.velocity * Time.deltaTime;
             }
             List<Collider2D> colliders = live.SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();

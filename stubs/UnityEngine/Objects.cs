@@ -50,6 +50,9 @@ namespace UnityEngine
             return copy;
         }
 
+        public static T[] FindObjectsOfType<T>() =>
+            GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+
         // The object and its children go at the end of the frame.
         public static void Destroy(Object obj)
         {
