@@ -158,7 +158,7 @@ public static class Example
         GameObject monster = Make("Monster", prefabs, 0, 0, "Tuluhu");
         monster.transform.localScale = new Vector3(2, 2, 1);
         Thing(monster, "monster", 0, false).AddComponent<ChulhuController>().moveSpeed = 0.05f;
-        foreach (GameObject g in new[] { whale, ship, rock }) g.SetActive(false);
+        foreach (GameObject g in new[] { game, whale, ship, rock }) g.SetActive(false);
         Inspector(spawner, "whale", whale);
         Inspector(spawner, "enemy", ship);
         Inspector(spawner, "rock", rock);
