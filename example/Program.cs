@@ -147,13 +147,7 @@ public static class Example
 
         GameObject rock = Make("Rock", prefabs, 0, 0, "Object");
         rock.transform.localScale = new Vector3(2, 2, 1);
-        Art(rock, "rock");
-        rock.AddComponent<Rigidbody2D>();
-        NukiObject rockObject = rock.AddComponent<NukiObject>();
-        rockObject.timeOnSonar = 3;
-        rockObject.damageOnHit = 20;
-        rockObject.isDestroyable = true;
-        Inspector(rock.AddComponent<RockRandomizer>(), "rocks", new[] { "rock1", "rock2", "rock3" }.Select(name => new Sprite { name = name }).ToArray());
+        Inspector(Thing(rock, "rock", 20, true, collider: false).AddComponent<RockRandomizer>(), "rocks", new[] { "rock1", "rock2", "rock3" }.Select(name => new Sprite { name = name }).ToArray());
 
         GameObject monster = Make("Monster", prefabs, 0, 0, "Tuluhu");
         monster.transform.localScale = new Vector3(2, 2, 1);
@@ -181,12 +175,12 @@ public static class Example
         return renderer;
     }
 
-    // A thing found by sonar: art, a body, a collider and its NukiObject.
-    static GameObject Thing(GameObject g, string sprite, int damageOnHit, bool isDestroyable)
+    // A thing found by sonar: art, a body, a collider (unless it adds its own) and its NukiObject.
+    static GameObject Thing(GameObject g, string sprite, int damageOnHit, bool isDestroyable, bool collider = true)
     {
         Art(g, sprite);
         g.AddComponent<Rigidbody2D>();
-        g.AddComponent<CircleCollider2D>();
+        if (collider) g.AddComponent<CircleCollider2D>();
         NukiObject thing = g.AddComponent<NukiObject>();
         thing.timeOnSonar = 3;
         thing.damageOnHit = damageOnHit;
