@@ -178,7 +178,7 @@ public class NukiPlayerController : MonoBehaviour {
         {
             // The borders mesh is cloned instead of the touched edge, with its colliders off so
             // the copy never blocks the sub.
-            clone = Instantiate(borders.gameObject, transform);
+            clone = Instantiate(borders.gameObject, borders.transform.parent);
             Collider2D[] colliders = clone.GetComponentsInChildren<Collider2D>();
             foreach (Collider2D item in colliders)
             {
@@ -188,9 +188,9 @@ public class NukiPlayerController : MonoBehaviour {
         }
         else
         {
-            clone = Instantiate(collider.gameObject, transform);
-            // The snapshot is parented to the sub but moved back to the object's world spot; it
-            // still follows the sub's later movement.
+            clone = Instantiate(collider.gameObject, collider.transform.parent);
+            // The snapshot sits beside the object at its world spot and stays there as the sub
+            // moves.
             clone.transform.position = collider.transform.position;
         }
 

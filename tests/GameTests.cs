@@ -163,6 +163,7 @@ public class GameTests
         GameObject rock = FirstRock(), mine = GameObject.Find("Mine");
         rock.transform.position = new Vector3(4, -40);
         CircleCollider2D ring = Player.GetComponent<CircleCollider2D>();
+        NukiObject[] hidden = All<NukiObject>();
         Frames(1, KeyCode.Space);
         float radius = ring.radius;
         Frames(10);
@@ -171,7 +172,7 @@ public class GameTests
         Assert.True(ring.radius > radius);
 
         Frames(14);
-        NukiObject[] snapshots = Player.GetComponentsInChildren<NukiObject>();
+        NukiObject[] snapshots = All<NukiObject>().Except(hidden).ToArray();
         NukiObject near = snapshots.Single(s => Vector3.Distance(s.transform.position, rock.transform.position) < 0.01f);
         NukiObject far = snapshots.Single(s => s.name == "Mine");
         Assert.Equal(rock.GetComponent<SpriteRenderer>().sprite, near.GetComponent<SpriteRenderer>().sprite);
@@ -185,16 +186,19 @@ public class GameTests
             Assert.InRange(s.GetComponent<SpriteRenderer>().color.a, 0.8f, 1);
         }
         Assert.Equal(0, rock.GetComponent<SpriteRenderer>().color.a);
-        LevelController borders = Player.GetComponentsInChildren<LevelController>().Single();
+        LevelController borders = All<LevelController>().Single(l => l.gameObject != Controller.borders.gameObject);
         Assert.All(borders.gameObject.GetComponentsInChildren<Collider2D>(), c => Assert.False(c.enabled));
         Assert.True(borders.GetComponent<MeshRenderer>().material.color.a > 0);
 
         float alpha = near.GetComponent<SpriteRenderer>().color.a;
-        Frames(90);
+        Vector3 spot = near.transform.position;
+        Frames(90, KeyCode.D); // the snapshots stay put while the sub turns
         Assert.Equal(alpha - 0.5, near.GetComponent<SpriteRenderer>().color.a, 0.01);
+        Assert.Equal(0, Vector3.Distance(spot, near.transform.position), 3);
+        Assert.Equal(0, Vector3.Distance(Controller.borders.transform.position, borders.transform.position), 3);
         Frames(180);
-        Assert.Empty(Player.GetComponentsInChildren<NukiObject>());
-        Assert.Empty(Player.GetComponentsInChildren<LevelController>());
+        Assert.Empty(All<NukiObject>().Except(hidden));
+        Assert.Single(All<LevelController>());
     }
 
     [Fact]
@@ -211,7 +215,7 @@ public class GameTests
         ship.transform.position = new Vector3(0, -22);
         Frames(1, KeyCode.Space);
         Frames(40);
-        Assert.Single(Player.GetComponentsInChildren<EnemyController>());
+        Assert.Single(All<EnemyController>(), e => !e.enabled);
         Assert.Equal(0.05, Step(), 0.001);
 
         ship.transform.position = new Vector3(6, -40);

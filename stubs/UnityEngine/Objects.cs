@@ -152,7 +152,7 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        internal Transform parent;
+        public Transform parent { get; internal set; }
         internal List<Transform> children = new List<Transform>();
         internal Vector3 localPosition;
         internal float localAngle;
