@@ -8,7 +8,7 @@ public class EnemyController : MonoBehaviour {
     public Transform movepointsHolder;
     List<Transform> movePoints = new List<Transform>();
 
-    Transform currenPoint;
+    Transform currentPoint;
     public float speed;
     public float escapeSpeed;
     public float escapeLeght;
@@ -33,7 +33,7 @@ public class EnemyController : MonoBehaviour {
         transform.position = movePoints[Random.Range(0, movePoints.Count)].position;
         // The start point and first target are drawn apart, so both can be the same point; Update
         // then picks a new target at once.
-        currenPoint = movePoints[Random.Range(0, movePoints.Count)];
+        currentPoint = movePoints[Random.Range(0, movePoints.Count)];
         player = GameObject.Find("Player").transform;
 
         lastPlayedSound = Time.time;
@@ -41,7 +41,7 @@ public class EnemyController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        Vector3 difference = currenPoint.position - transform.position;
+        Vector3 difference = currentPoint.position - transform.position;
         // The 90 degree offset turns the sprite to face its target, given that its art points
         // along local down.
         float RotationZ = Mathf.Atan2(difference.y, difference.x) * Mathf.Rad2Deg + 90f;
@@ -51,7 +51,7 @@ public class EnemyController : MonoBehaviour {
         // whale keeps playerRadar set and stands still until reset.
         if (!playerRadar) {
 
-            if (Vector3.Distance(transform.position, currenPoint.position) < .2f)
+            if (Vector3.Distance(transform.position, currentPoint.position) < .2f)
             {
 
                 RandomNextPoint();
@@ -59,7 +59,7 @@ public class EnemyController : MonoBehaviour {
             else
             {
                 // speed is added per frame, not scaled by deltaTime.
-                transform.position = Vector3.MoveTowards(transform.position, currenPoint.position, speed);
+                transform.position = Vector3.MoveTowards(transform.position, currentPoint.position, speed);
             }
         }
         // you are on sonar
@@ -109,14 +109,14 @@ public class EnemyController : MonoBehaviour {
     /// move point it never finds one and keeps the current target.
     /// </summary>
     void RandomNextPoint() {
-         Transform choosenPoint = null; // Initialized at declaration for the compiler.
+         Transform chosenPoint = null; // Initialized at declaration for the compiler.
          int tries = 0;
          bool foundPoint = false;
          while(!foundPoint){
-             choosenPoint = movePoints[Random.Range(0, movePoints.Count)];
-             if (currenPoint != choosenPoint)
+             chosenPoint = movePoints[Random.Range(0, movePoints.Count)];
+             if (currentPoint != chosenPoint)
              {
-                 currenPoint = choosenPoint;
+                 currentPoint = chosenPoint;
                  foundPoint = true;
              }
 
