@@ -31,14 +31,14 @@ public class EnemySpawner : MonoBehaviour {
     bool closing;
 
     //organization
-    public Transform tembura;
+    public Transform spawnedHolder;
 
     void Awake()
     {
         // An empty child object groups every spawned entity under this spawner.
         GameObject game = new GameObject();
         game.transform.SetParent(gameObject.transform);
-        tembura = game.transform;
+        spawnedHolder = game.transform;
 
         //spawns whales
         for (int i = 0; i < whaleCount; i++) {
@@ -47,14 +47,14 @@ public class EnemySpawner : MonoBehaviour {
             game = Instantiate(whale);
             game.GetComponent<EnemyController>().movepointsHolder = Movepoints;
             game.SetActive(true);
-            game.transform.SetParent(tembura);
+            game.transform.SetParent(spawnedHolder);
         }
 
         //spawns ships
         game = Instantiate(enemy);
         game.GetComponent<EnemyController>().movepointsHolder = Movepoints;
         game.SetActive(true);
-        game.transform.SetParent(tembura);
+        game.transform.SetParent(spawnedHolder);
 
         //spawns rocks
         for (int i = 0; i < rockCount; i++)
@@ -64,7 +64,7 @@ public class EnemySpawner : MonoBehaviour {
             // The int overload of Random.Range puts rocks on whole-number positions from -50 to
             // 49.
             game.transform.position = new Vector3(Random.Range(-50,50),Random.Range(-50,50), 0);
-            game.transform.SetParent(tembura);
+            game.transform.SetParent(spawnedHolder);
         }
     }
 

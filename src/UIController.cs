@@ -126,10 +126,10 @@ public class UIController : MonoBehaviour {
         // and a negative timer past the other.
         cthuluArrow.transform.rotation = Quaternion.Euler(0, 0, 75 - (150 * cthulu / 100));
 
-        Vector3 tembura = torpedoCooldown.transform.localScale;
+        Vector3 scale = torpedoCooldown.transform.localScale;
         // The reload bar's x scale is the cooldown fraction from 0 to 1; y and z are kept as they
         // are.
-        torpedoCooldown.transform.localScale = new Vector3(player.GetComponent<NukiPlayer>().torpedoCooldown, tembura.y, tembura.z);
+        torpedoCooldown.transform.localScale = new Vector3(player.GetComponent<NukiPlayer>().torpedoCooldown, scale.y, scale.z);
 
     }
     public static UIController Instance

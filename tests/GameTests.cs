@@ -51,7 +51,7 @@ public class GameTests
         Assert.False(UI.credits.activeSelf);
         Assert.True(UI.hud.activeSelf);
         Assert.True(Player.GetComponent<SpriteRenderer>().enabled);
-        GameObject spawned = UI.enemySpawner.GetComponent<EnemySpawner>().tembura.gameObject;
+        GameObject spawned = UI.enemySpawner.GetComponent<EnemySpawner>().spawnedHolder.gameObject;
         EnemyController[] enemies = spawned.GetComponentsInChildren<EnemyController>();
         Assert.Equal(2, enemies.Count(e => e.type == EnemyController.EnemyType.whale));
         Assert.Equal(1, enemies.Count(e => e.type == EnemyController.EnemyType.ship));
