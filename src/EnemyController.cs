@@ -81,7 +81,7 @@ public class EnemyController : MonoBehaviour {
         {
             // The int overload of Random.Range excludes Length, so the index stays in range; an
             // empty crewSounds array would throw.
-            int random = (int)Random.Range(0, crewSounds.Length);
+            int random = Random.Range(0, crewSounds.Length);
             GetComponent<AudioSource>().PlayOneShot(crewSounds[random]);
             lastPlayedSound = Time.time + crewSounds[random].length;
         }
